@@ -245,6 +245,6 @@ public class Manager : MonoBehaviour
     }
 
     public void SaveData(){
-        return;
+        PlayerPrefs.Save();
     }
 }
