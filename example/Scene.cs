@@ -13,7 +13,6 @@ public class Scene
 {
     public Manager manager;
     public StartMenuManager startMenu;
-    public OptionsMenu optionsMenu;
     public Grapher grapher;
     public GrapherLat[] graphs = new GrapherLat[4]; // one for each GraphOf
 
@@ -47,7 +46,7 @@ public class Scene
             graphs[i].thisGraph = (GrapherLat.GraphOf)i;
         }
 
-        optionsMenu = new GameObject("OptionsMenu").AddComponent<OptionsMenu>();
+        OptionsMenu optionsMenu = new GameObject("OptionsMenu").AddComponent<OptionsMenu>();
         optionsMenu.gmMan = manager;
         Wire(optionsMenu);
 

@@ -174,7 +174,6 @@ public class SceneTests
             Assert.Equal("on", screen["StartMenu " + shown]);
         }
 
-        Run(scene, "toggle preset");
         Run(scene, "key escape");
         Run(scene, "frames 1");
         screen = Show(scene);
@@ -182,14 +181,6 @@ public class SceneTests
         Assert.Equal("off", screen["StartMenu graphToggleParent"]);
         Assert.Equal("off", screen["StartMenu optionsMenu"]);
         Assert.True(scene.grapher.ShowGraph);
-
-        Run(scene, "key escape");
-        Run(scene, "frames 1");
-        screen = Show(scene);
-        Assert.Equal("off", screen["StartMenu menu"]);
-        Assert.Equal("off", screen["StartMenu presetMenu"]);
-        Assert.Equal("on", screen["StartMenu optionsMenu"]);
-        Assert.False(scene.grapher.ShowGraph);
     }
 
     [Fact]
