@@ -82,6 +82,8 @@ namespace UnityEngine
         public string name;
         public bool activeSelf { get; private set; } = true;
         internal bool destroyed;
+        // active and not destroyed: what the frame loop and the physics step take part
+        internal bool live { get { return activeSelf && !destroyed; } }
         internal List<Component> components = new List<Component>();
 
         // a new GameObject with its Transform, in the scene that the Player runs

@@ -27,7 +27,7 @@ namespace UnityEngine
         {
             foreach (Component c in Scripts())
             {
-                if (!c.started)
+                if (!c.started && c.gameObject.live)
                 {
                     c.started = true;
                     Send(c, "Start", null);
@@ -41,16 +41,13 @@ namespace UnityEngine
             Time.frameCount++;
         }
 
-        // the scripts of the active objects that are not destroyed
+        // the scripts of the scene, as it stands before the pass
         private static List<Component> Scripts()
         {
             List<Component> scripts = new List<Component>();
             foreach (GameObject o in objects)
             {
-                if (o.activeSelf && !o.destroyed)
-                {
-                    scripts.AddRange(o.components.FindAll(c => c is MonoBehaviour));
-                }
+                scripts.AddRange(o.components.FindAll(c => c is MonoBehaviour));
             }
             return scripts;
         }
@@ -59,7 +56,7 @@ namespace UnityEngine
         {
             foreach (Component c in Scripts())
             {
-                if (c.started && c.gameObject.activeSelf && !c.gameObject.destroyed)
+                if (c.started && c.gameObject.live)
                 {
                     Send(c, message, null);
                 }
@@ -85,7 +82,7 @@ namespace UnityEngine
             foreach (GameObject o in objects)
             {
                 Rigidbody2D body = o.GetComponent<Rigidbody2D>();
-                if (body != null && o.activeSelf && !o.destroyed)
+                if (body != null && o.live)
                 {
                     body.transform.position += new Vector3(body.velocity.x * Time.deltaTime, body.velocity.y * Time.deltaTime, 0);
                     bodies.Add(body);
