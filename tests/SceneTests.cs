@@ -72,6 +72,15 @@ public class SceneTests
         Assert.InRange(sickAt, 24, 26);
         Assert.InRange(frame - sickAt, 23, 26);
         Assert.Equal(PersonState.IMMUNE, person.state);
+
+        // one who dies of it leaves the list and the count
+        Run(scene, "set deathChance 1");
+        Run(scene, "frames 1");
+        person = man.PersonList.First(p => p.state == PersonState.SUSCEPTIBLE);
+        Run(scene, "click " + man.PersonList.IndexOf(person));
+        Run(scene, "frames 52");
+        Assert.DoesNotContain(person, man.PersonList);
+        Assert.Equal(man.PersonList.Count, man.numPerson);
     }
 
     [Fact]
@@ -181,6 +190,8 @@ public class SceneTests
         Assert.Equal("off", screen["StartMenu graphToggleParent"]);
         Assert.Equal("off", screen["StartMenu optionsMenu"]);
         Assert.True(scene.grapher.ShowGraph);
+
+        Assert.False(Play("start").manager.showOptions);
     }
 
     [Fact]

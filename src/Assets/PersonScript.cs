@@ -127,7 +127,8 @@ public class PersonScript : MonoBehaviour
                 }
                 else
                 {
-                    Destroy(this.gameObject);
+                    Kill();
+                    return;
                 }
                 
             }

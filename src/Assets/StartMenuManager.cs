@@ -49,7 +49,7 @@ public class StartMenuManager : MonoBehaviour
     // first press is the most important one
     public void InitialStart(){
         start = false;
-        manager.showOptions = optionsToggle;
+        manager.showOptions = optionsToggle.isOn;
         isShowing = !isShowing;
         menu.SetActive(isShowing);
         presetToggleParent.SetActive(!isShowing);
