@@ -48,7 +48,7 @@ public class Grapher : MonoBehaviour {
 
             points[i].position = transform.position + new Vector3(x, boundYLow, 0f);
             points[i].startColor = new Color(0f, (x) / boundXHigh, 0f);
-            points[i].startColor = (Color32)new Color(1, 0, 0); // start at red, update it later
+            points[i].startColor = Color.red; // start at red, update it later
             points[i].startSize = PointSize;
         }
     }

@@ -82,19 +82,19 @@ public class GrapherLat : MonoBehaviour
                 points[i].startSize = PointSize;
                 if (thisGraph == GraphOf.SICK)
                 {
-                    points[i].startColor = (Color32)new Color(1, 0, 0);
+                    points[i].startColor = Color.red;
                 }
                 else if (thisGraph == GraphOf.LAT)
                 {
-                    points[i].startColor = (Color32)new Color(0.5f, 0.5f, 0.5f);
+                    points[i].startColor = Color.gray;
                 }
                 else if (thisGraph == GraphOf.IMMUNE)
                 {
-                    points[i].startColor = (Color32)new Color(0, 0, 0.8f);
+                    points[i].startColor = new Color(0, 0, 0.8f);
                 }
                 else if (thisGraph == GraphOf.SUS)
                 {
-                    points[i].startColor = (Color32)new Color(0, 1, 0);
+                    points[i].startColor = Color.green;
                 }
 
             }
