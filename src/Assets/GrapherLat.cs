@@ -71,12 +71,11 @@ public class GrapherLat : MonoBehaviour
             {
                 // first we update all of the points
                 // run through every point except the final one
-                ref ParticleSystem.Particle p = ref points[i];
                 
                 // x value is where the next point is supposed to be
                 // i == 0 -> x = 0 -> the next point is in the proper place
                 // i == resolution - 1 the final point in the graph
-                p.position = new Vector3(points[i].position.x, points[i + 1].position.y, 0);
+                points[i].position = new Vector3(points[i].position.x, points[i + 1].position.y, 0);
 
                 // we also update the "PointSize" and the color	
                 points[i].startSize = PointSize;

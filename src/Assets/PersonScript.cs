@@ -155,33 +155,28 @@ public class PersonScript : MonoBehaviour
             }
             if (transform.position.x > boxSizeX)
             {
-                Vector3 tP = new Vector3(-boxSizeX * 2, 0);
-                transform.position += tP;
+                transform.position += new Vector3(-boxSizeX * 2, 0);
             }
 
             if (transform.position.y > boxSizeY)
             {
-                Vector3 tP = new Vector3(0, -boxSizeY * 2, 0);
-                transform.position += tP;
+                transform.position += new Vector3(0, -boxSizeY * 2, 0);
             }
 
             if (transform.position.x < -boxSizeX)
             {
-                Vector3 tP = new Vector3(boxSizeX * 2, 0, 0);
-                transform.position += tP;
+                transform.position += new Vector3(boxSizeX * 2, 0, 0);
             }
 
             if (transform.position.y < -boxSizeY)
             {
-                Vector3 tP = new Vector3(0, boxSizeY * 2, 0);
-                transform.position += tP;
+                transform.position += new Vector3(0, boxSizeY * 2, 0);
             }
 
         }
         else
         {
-            Vector3 tP = new Vector3(100f, 100f, 100f);
-            transform.localPosition = tP;
+            transform.localPosition = new Vector3(100f, 100f, 100f);
         }
 
     }
