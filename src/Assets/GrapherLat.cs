@@ -118,7 +118,6 @@ public class GrapherLat : MonoBehaviour
         Vector3 screenPosition = new Vector3(150f, 75f, 0f);
         transform.localPosition = Camera.main.ScreenToWorldPoint(screenPosition);
         transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, -5f);
-        return;
 
     }
 

@@ -227,7 +227,6 @@ public class Manager : MonoBehaviour
         PlayerPrefs.SetFloat("birthRate" + i, birthRate);
         PlayerPrefs.SetFloat("natDeathChance" + i, natDeathChance);
         PlayerPrefs.SetFloat("deathChance" + i, deathChance);
-        return;
     }
     public void loadDataFromSpot(int i)
     {
@@ -241,7 +240,6 @@ public class Manager : MonoBehaviour
         birthRate = PlayerPrefs.GetFloat("birthRate" + i);
         natDeathChance = PlayerPrefs.GetFloat("natDeathChance" + i);
         deathChance = PlayerPrefs.GetFloat("deathChance" + i);
-        return;
     }
 
     public void SaveData(){

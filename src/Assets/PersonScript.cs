@@ -192,7 +192,6 @@ public class PersonScript : MonoBehaviour
         deathChance = manData.deathChance;
         boxSizeX = manData.boxSizeX;
         boxSizeY = manData.boxSizeY;
-        return;
     }
 
     // person contracts the disease
