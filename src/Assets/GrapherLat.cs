@@ -21,7 +21,7 @@ public class GrapherLat : MonoBehaviour
 
     // ui man
     public Manager man;
-    private float numSick;
+    private float numInState;
     private float numPerson;
 
     // update frequency of the graph
@@ -102,7 +102,7 @@ public class GrapherLat : MonoBehaviour
             // person -> bound high, sick -> y value added onto the ground
             // 6/6 * boundYHigh + boundYLow = guaranteed man at the top = boundYHigh
             // 0/6 * boundYHigh + boundYLow = minimum possible = boundYLow
-            float tallest = (numSick / numPerson) * boundYHigh + boundYLow;
+            float tallest = (numInState / numPerson) * boundYHigh + boundYLow;
             points[resolution - 1].position = transform.position + new Vector3((resolution - 1) * increment + boundXLow, tallest, 0f);
             doneUpdating = true;
         }
@@ -160,19 +160,19 @@ public class GrapherLat : MonoBehaviour
         switch (thisGraph)
         {
             case GraphOf.SUS:
-                numSick = man.numSus;
+                numInState = man.numSus;
                 break;
             case GraphOf.LAT:
-                numSick = man.numLat;
+                numInState = man.numLat;
                 break;
             case GraphOf.SICK:
-                numSick = man.numSick;
+                numInState = man.numSick;
                 break;
             case GraphOf.IMMUNE:
-                numSick = man.numImmune;
+                numInState = man.numImmune;
                 break;
             default:
-                numSick = man.numSick;
+                numInState = man.numSick;
                 break;
         }
     }

@@ -38,8 +38,8 @@ public class OptionsMenu : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        int sus = (int)(gmMan.vacRate * 100f);
-        vacRateText.text = sus.ToString() + " %";
+        int vac = (int)(gmMan.vacRate * 100f);
+        vacRateText.text = vac.ToString() + " %";
 
         int inf = (int)(gmMan.infectionChance * 100f);
         infRateText.text = inf.ToString() + "%";

@@ -258,13 +258,13 @@ public class PersonScript : MonoBehaviour
         PersonScript personScript = collision2D.gameObject.GetComponent<PersonScript>();
 
         // declare the instance of the man we hit
-        PersonState thisMan = personScript.state;
+        PersonState hitState = personScript.state;
 
         // chance to be infected if sick
         float ranNum = Random.Range(0.0f, 1.0f);
         if (ranNum < infectionChance)
         {
-            if (state == PersonState.SUSCEPTIBLE && thisMan == PersonState.SICK){
+            if (state == PersonState.SUSCEPTIBLE && hitState == PersonState.SICK){
                 ContractDisease();
             }
             
